@@ -1,0 +1,51 @@
+using UnityEngine;
+
+public class DeleteBuildingButton : MonoBehaviour 
+{
+	public static DeleteBuildingButton Shared;
+
+	private Animator _animator;
+
+	void Awake () 
+	{
+		// Same single-instance pattern; Shared is reassigned even when a duplicate destroys
+		// itself.
+		if (Shared != null) 
+		{
+			Destroy(gameObject);
+		}
+		
+		Shared = this;
+	}
+
+	void Start () 
+	{
+		_animator = transform.GetComponent<Animator> ();
+	}
+
+
+	public void ShowButton () 
+	{
+		// Only sets the flag on an actual change, avoiding redundant animator writes.
+		if (!_animator.GetBool ("Show")) 
+		{
+			_animator.SetBool ("Show", true);
+		}
+	}
+
+	public void DeleteBuilding () 
+	{
+		if (Player.Shared.CurrentBuilding != null) 
+		{
+			Player.Shared.DestroyBuilding ();
+		}
+	}
+
+	public void HideButton () 
+	{
+		if (_animator.GetBool ("Show")) 
+		{
+			_animator.SetBool ("Show", false);
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class TextureMovement : MonoBehaviour {
+
+    public float HorizontalSpeed = 0.9f;
+    public float VerticalSpeed = 0.9f;
+
+	void FixedUpdate () {
+
+        // Offset grows with total time, so the texture scrolls steadily regardless of when it
+        // starts; vertical moves in the negative direction.
+        float offset = Time.time * VerticalSpeed;
+        float offset1 = Time.time * HorizontalSpeed;
+        GetComponent<Renderer>().material.mainTextureOffset = new Vector2(offset1, -offset);
+
+    }
+}
