@@ -366,7 +366,7 @@ public class InputManager : MonoBehaviour
     void ProcessShortTouchActions()
     {
         //caso a construção esteja ativa e o player seja clicado, fecha o painel de contrução e seta para player atual
-        if (Builder.Shared.InBuildMode)
+        if (BuilderManager.Shared.InBuildMode)
         {
             // Raycast from the camera through the stored screen point at depth 3.
             Ray ray = Camera.main.ScreenPointToRay(_fingerLastPosition);
@@ -393,25 +393,25 @@ public class InputManager : MonoBehaviour
         switch (SwipeDirection)
         {
             case SwipeDirection.Up:
-                if (!Builder.Shared.InBuildMode)
+                if (!BuilderManager.Shared.InBuildMode)
                 {
                     BuilderManager.Shared.PrepareToBuilding();
                 }
                 break;
             case SwipeDirection.Down:
-                if (Builder.Shared.InBuildMode)
+                if (BuilderManager.Shared.InBuildMode)
                 {
                     BuilderManager.Shared.FinishBuildingProcess();
                 }
                 break;
             case SwipeDirection.Left:
-                if (Builder.Shared.InBuildMode)
+                if (BuilderManager.Shared.InBuildMode)
                 {
                     BuilderManager.Shared.ShowPreviewBuilding();
                 }
                 break;
             case SwipeDirection.Right:
-                if (Builder.Shared.InBuildMode)
+                if (BuilderManager.Shared.InBuildMode)
                 {
                     BuilderManager.Shared.ShowNextBuilding();
                 }
@@ -423,6 +423,7 @@ public class InputManager : MonoBehaviour
 
     void ProcessHoldActions()
     {
+        CameraMovement.Shared.PanCamera();
     }
 
     void CheckPlayerMovement()
@@ -436,7 +437,7 @@ public class InputManager : MonoBehaviour
 
 
         //caso o toque tenha sido válido, fazer verificações para movimentar o player
-        if (!Builder.Shared.InBuildMode)
+        if (!BuilderManager.Shared.InBuildMode)
         {
             Ray ray = Camera.main.ScreenPointToRay(_fingerLastPosition);
             RaycastHit hit;

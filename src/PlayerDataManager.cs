@@ -402,5 +402,8 @@ public class PlayerDataManager : MonoBehaviour {
 		}
 
 		PopularityManager.Shared.PopularityLevel = data.Popularity;
+		CreateResourcesData(ResourcesManager.Shared.CurrentResources);
+		CreateMaterialData(ResourcesManager.Shared.CurrentRawMaterial);
+		CreateGoodsData(ResourcesManager.Shared.CurrentGoods);
 	}
 }

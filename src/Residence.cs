@@ -76,7 +76,7 @@ public class Residence : MonoBehaviour
         CanUpgrade = false;
         Level += 1;
         _building.Animator.SetTrigger("UpgradeResidence");
-        SoundEffectsManager.Shared.PlaySound(SoundEffectsTags.GrowReady);
+        SoundEffectsManager.Shared.PlaySound(AudioClipName.GrowReady);
         InputManager.Shared.DelayedFreeTouch();
         // The whole village level follows the level of the last residence upgraded.
         BuilderManager.Shared.VillageLevel = Level;

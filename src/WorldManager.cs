@@ -24,10 +24,12 @@ public class WorldManager : MonoBehaviour {
 		Debug.Log("Setuping World Data");
 
 		WorldData = new WorldArray[200];
+		for(var i = 0; i < WorldData.Length; i++)
+			WorldData[i] = new WorldArray();
 	}
 	
 	public WorldData GetWorldData(int x, int y) {
-		if(WorldData[x].Row[y] == null) 
+		if(x < 0 || y < 0 || x >= WorldData.Length || y >= WorldData[x].Row.Length || WorldData[x].Row[y] == null) 
 			return null;
 
 		return WorldData[x].Row[y];

@@ -1,0 +1,58 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The panel of an extractor: what it extracts, the progress of the cycle and what is left of the
+/// tree or stone it draws from.
+/// </summary>
+public class ExtratorPanel : MonoBehaviour
+{
+    public static ExtratorPanel Shared;
+    public Text LabelProduct;
+    public Text LabelProgress;
+    public Text LabelResourceLeft;
+    public Image ProgressBar;
+
+    private Animator _animator;
+    private Extractor _extractor;
+
+    void Awake()
+    {
+        if (Shared != null)
+        {
+            Destroy(gameObject);
+        }
+        Shared = this;
+
+        _animator = transform.GetComponent<Animator>();
+    }
+
+    void Update()
+    {
+        if (_extractor != null && _animator.GetBool("Show"))
+        {
+            UpdateProgress();
+        }
+    }
+
+    public void OpenPanel(Extractor extractor)
+    {
+        _extractor = extractor;
+        LabelProduct.text = "+" + extractor.ResourceToExtract.Amount + " " + LanguageLoader.GetString(ResourceToExtract.ConvertToString(extractor.ResourceToExtract.Type));
+        UpdateProgress();
+        _animator.SetBool("Show", true);
+    }
+
+    public void ClosePanel()
+    {
+        _animator.SetBool("Show", false);
+    }
+
+    private void UpdateProgress()
+    {
+        float progress = Mathf.Clamp01(_extractor.GetProductionValue());
+        ProgressBar.fillAmount = progress;
+        LabelProgress.text = Mathf.RoundToInt(progress * 100f) + "%";
+        LabelResourceLeft.text = _extractor.CurrentResource == null ? "0" : _extractor.CurrentResource.GetCurrentAmount().ToString();
+    }
+}
