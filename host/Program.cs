@@ -20,6 +20,8 @@ public static class Host
     {
         var dataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
         if (!string.IsNullOrEmpty(dataPath)) Application.persistentDataPath = dataPath;
+        var seed = Environment.GetEnvironmentVariable("GAME_SEED");
+        if (!string.IsNullOrEmpty(seed)) UnityEngine.Random.InitState(int.Parse(seed));
         Console.WriteLine(Boot());
         string line;
         while ((line = Console.ReadLine()) != null)

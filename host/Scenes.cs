@@ -25,9 +25,14 @@ public static class Scenes
     {
         Listeners.Clear();
 
-        // The camera, the ground and the scenery
-        var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-        camera.transform.position = new Vector3(100, 30, 100);
+        // The camera, on a rig that follows the player, and the ground and the scenery
+        var rig = new GameObject("CameraRig").AddComponent<FollowMovement>();
+        rig.transform.position = new Vector3(100, 0, 100);
+        rig.DampTime = 0.3f;
+        rig.LockYAxis = true;
+        var camera = Child("Main Camera", rig.gameObject);
+        camera.tag = "MainCamera";
+        camera.transform.localPosition = new Vector3(0, 30, 0);
         camera.AddComponent<Camera>().orthographicSize = 15f;
         camera.AddComponent<CameraMovement>().PanSpeed = 20f;
 
@@ -62,10 +67,7 @@ public static class Scenes
         grid.SetActive(false);
         playerMovement.Grid = grid;
 
-        var shadow = new GameObject("PlayerShadow").AddComponent<FollowMovement>();
-        shadow.TargetToFollow = player.transform;
-        shadow.DampTime = 0.1f;
-        shadow.LockYAxis = true;
+        rig.TargetToFollow = player.transform;
 
         // The pools and their prefabs
         var trees = MakePool("Trees", Tree(), 280);

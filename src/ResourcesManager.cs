@@ -29,7 +29,7 @@ public class ResourcesManager : MonoBehaviour
     {
         get
         {
-            return YellowIncoming - _yellowExpense;
+            return YellowIncoming + _yellowExpense;
         }
     }
     public int[] CurrentResources
@@ -117,7 +117,8 @@ public class ResourcesManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds to the running expense rather than replacing it; pass negative values to reduce it.
+    /// Adds to the running expense rather than replacing it; upkeep is booked as a negative value
+    /// and refunded with a positive one.
     /// </summary>
     public static void SetYellowExpense(int expense)
     {
