@@ -442,9 +442,9 @@ public static class Scenes
         consumer.UpdateTime = 45f;
         consumer.Demands = new[]
         {
-            new NeedsDemands { GoodsDemands = new[] { 0, 0, 0, 0, 5 } },
-            new NeedsDemands { GoodsDemands = new[] { 0, 0, 0, 0, 10 } },
-            new NeedsDemands { GoodsDemands = new[] { 0, 0, 0, 0, 15 } },
+            new NeedsDemands { GoodsDemands = new[] { 0, 5, 0, 0, 0 } },
+            new NeedsDemands { GoodsDemands = new[] { 0, 10, 0, 0, 0 } },
+            new NeedsDemands { GoodsDemands = new[] { 0, 15, 0, 0, 0 } },
         };
         var residence = prefab.AddComponent<Residence>();
         residence.YellowProduction = 10;
@@ -488,7 +488,7 @@ public static class Scenes
         prefab.AddComponent<MaterialsConsumer>().MaterialsDemands = new[] { 5, 0, 0, 0, 0 };
         var producer = prefab.AddComponent<GoodsProducer>();
         producer.MaxWorkers = 2;
-        producer.Production = new GoodsToProduce { Type = GoodsType.Food, Amount = 5, ProductionTime = 15f };
+        producer.Production = new GoodsToProduce { Type = GoodsType.Drink, Amount = 5, ProductionTime = 15f };
         return prefab;
     }
 
