@@ -8,10 +8,7 @@ public class CitizenTests : GameTest
     {
         NewGame();
         Build(0);
-        MoveTo(106, 100);
-        Build(1);
-        for (int i = 0; i < workers; i++) Run("click WorkerManager.AddWorker", "wait 0.5");
-        return BuildingAt(106, 100).GetComponent<Extractor>();
+        return Staffed<Extractor>(106, 100, 1, workers);
     }
 
     [Fact]

@@ -63,6 +63,15 @@ public abstract class GameTest : IDisposable
         Run($"tap {player.x} {player.y}", "wait 1");
     }
 
+    /// <summary>Builds the n-th building at the point and sends it workers from the residences.</summary>
+    protected static T Staffed<T>(float x, float z, int next, int workers) where T : Component
+    {
+        MoveTo(x, z);
+        Build(next);
+        for (int i = 0; i < workers; i++) Run("click WorkerManager.AddWorker", "wait 0.5");
+        return BuildingAt(x, z).GetComponent<T>();
+    }
+
     protected static Building BuildingAt(float x, float z)
     {
         return StructuresManager.Shared.GetBuildingList().First(b => b.transform.position.x == x && b.transform.position.z == z);
