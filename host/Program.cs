@@ -42,9 +42,10 @@ public static class Host
         Engine.RegisterScene(0, Scenes.BuildLoader);
         Engine.RegisterScene(1, Scenes.BuildGame);
         Engine.LoadScene(0);
+        var loader = "scene 0 loaded\n" + Show() + "\n";
         for (int i = 0; i < 30 * 30 && Engine.LoadedScene != 1; i++) Engine.Step();
         Engine.Step();
-        return "scene " + Engine.LoadedScene + " loaded\n" + Show();
+        return loader + "scene " + Engine.LoadedScene + " loaded\n" + Show();
     }
 
     /// <summary>Runs one command and returns what changed on the screen (or what `show` shows).</summary>
@@ -212,7 +213,9 @@ public static class Host
         var lines = new List<string>();
         if (Engine.LoadedScene == 0)
         {
-            foreach (var image in All<Image>()) lines.Add("loading: " + image.name + " alpha " + image.color.a.ToString("0.00", CultureInfo.InvariantCulture));
+            foreach (var image in All<Image>())
+                lines.Add("loading: " + image.name + " alpha " + image.color.a.ToString("0.00", CultureInfo.InvariantCulture) +
+                          " turned " + Math.Round(Vector3.Angle(image.transform.up, Vector3.up)) + " degrees");
             return string.Join("\n", lines);
         }
         foreach (var animator in All<Animator>())

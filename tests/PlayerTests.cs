@@ -26,6 +26,8 @@ public class PlayerTests : GameTest
         NewGame();
         Run("click InputManager.InputIsOverGUI true", "tap 440 300", "wait 2");
         Assert.Equal(new Vector3(100, 0.5f, 100), PlayerPosition);
+        Run("click InputManager.InputIsOverGUI false", "tap 440 300", "wait 2");
+        Assert.Equal(new Vector3(102, 0.5f, 100), PlayerPosition);
     }
 
     [Fact]

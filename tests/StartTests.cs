@@ -29,7 +29,10 @@ public class StartTests : GameTest
     public void NewGameOverASaveAsksFirst()
     {
         NewGame();
-        Run("click GameManager.PauseGame", "click PlayerDataManager.ExitGame", "wait 3");
+        Run("click GameManager.PauseGame", "click PlayerDataManager.ExitGame", "wait 1.5");
+        Assert.Equal(0, Engine.LoadedScene);
+        Assert.StartsWith("loading: Gear alpha 0.", Screen().Single());
+        Run("wait 1.5");
         Assert.Contains("window IntroMenu", Screen());
 
         Run("click IntroMenu.NewGame");
@@ -66,18 +69,20 @@ public class StartTests : GameTest
     public void PauseBlocksInputAndThePausedButtons()
     {
         NewGame();
+        Build(1);
         Run("click GameManager.PauseGame");
         Assert.True(GameManager.IsPaused);
         Assert.Contains("window PauseWindow", Screen());
-        Run("tap 440 300", "wait 2");
+        Assert.Contains("button AddWorkerButton: not interactable", Screen());
+        Assert.Contains("not interactable", Run("click WorkerManager.AddWorker"));
+        Run("tap 400 380", "wait 2", "swipe up");
         Assert.Equal(new Vector3(100, 0.5f, 100), Player.Shared.transform.position);
-
-        Build();
         Assert.False(BuilderManager.Shared.InBuildMode);
 
         Run("click GameManager.PauseGame");
         Assert.False(GameManager.IsPaused);
-        Run("tap 440 300", "wait 2");
-        Assert.Equal(new Vector3(102, 0.5f, 100), Player.Shared.transform.position);
+        Assert.DoesNotContain("button AddWorkerButton: not interactable", Screen());
+        MoveTo(100, 104);
+        Assert.Equal(new Vector3(100, 0.5f, 104), Player.Shared.transform.position);
     }
 }

@@ -63,7 +63,7 @@ namespace UnityEngine
             foreach (var mb in behaviours)
                 if (mb.update != null && Live(mb)) Call(mb, mb.update, "Update");
             foreach (var mb in behaviours)
-                if (Live(mb)) foreach (var c in mb.coroutines.ToArray()) c.Advance();
+                if (Live(mb)) foreach (var c in mb.coroutines.ToArray()) if (c.frame != FrameCount) c.Advance();
             foreach (var timer in _timers.ToArray())
                 if (timer.Key <= Time.time) { _timers.Remove(timer); Run(timer.Value); }
             EndOfFrame();

@@ -214,6 +214,8 @@ namespace UnityEngine
         private readonly MonoBehaviour _owner;
         private object _waitingFor;
         internal bool done;
+        /// <summary>The frame it started in: it runs to its first yield at once, then from the next frame.</summary>
+        internal readonly int frame = Engine.FrameCount;
 
         internal Coroutine(IEnumerator routine, MonoBehaviour owner) { _routine = routine; _owner = owner; }
 
