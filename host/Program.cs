@@ -89,6 +89,7 @@ public static class Host
             case "tap":
                 Touch(TouchPhase.Began, Number(w[1]), Number(w[2]));
                 Touch(TouchPhase.Ended, Number(w[1]), Number(w[2]));
+                Engine.Step();
                 return "";
             case "hold":
             {

@@ -24,7 +24,7 @@ namespace UnityEngine
         public static readonly List<string> Errors = new List<string>();
         public static Action<string> ErrorOutput = message => Console.Error.WriteLine(message);
         public static int LoadedScene { get; private set; } = -1;
-        public static int FrameCount { get; private set; }
+        internal static int FrameCount { get; private set; }
 
         public static void RegisterScene(int index, Action build) { _scenes[index] = build; }
 
@@ -310,7 +310,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor, LinuxPlayer, Android, IPhonePlayer }
+    public enum RuntimePlatform { OSXEditor, LinuxPlayer }
 
     public static class Application
     {

@@ -67,7 +67,6 @@ namespace UnityEngine
         {
             get { return _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
-        public GameObject gameObject { get { return this; } }
 
         /// <summary>As in Unity, typeof(RectTransform) among the components gives a UI transform.</summary>
         public GameObject(string name, params Type[] components)
@@ -99,13 +98,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
-        {
-            foreach (var c in components)
-                if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-            return null;
-        }
-
         internal void SetActiveQuietly(bool value) { _activeSelf = value; }
 
         public void SetActive(bool value)
@@ -133,7 +125,6 @@ namespace UnityEngine
         internal override bool IsDestroyed { get { return destroyed || gameObject == null || gameObject.destroyed; } }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 
         /// <summary>Engine state of a stand-in component that Instantiate copies beside its public fields.</summary>
         internal virtual void CopyFrom(Component source, Func<object, object> remap) { }

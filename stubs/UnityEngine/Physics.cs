@@ -13,7 +13,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public float distance;
         public Collider collider;
         public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
@@ -83,7 +82,7 @@ namespace UnityEngine
                 if (tMin < nearest)
                 {
                     nearest = tMin;
-                    hitInfo = new RaycastHit { point = ray.origin + ray.direction * tMin, distance = tMin, collider = box };
+                    hitInfo = new RaycastHit { point = ray.origin + ray.direction * tMin, collider = box };
                 }
             }
             return hitInfo.collider != null;
