@@ -59,6 +59,7 @@ public static class Host
         try { reply = Run(words); }
         catch (FormatException) { reply = "usage: " + Usage(words[0]); }
         catch (IndexOutOfRangeException) { reply = "usage: " + Usage(words[0]); }
+        catch (ArgumentException) { reply = "usage: " + Usage(words[0]); }
         var after = Show().Split('\n');
         var changes = new StringBuilder(reply);
         foreach (var gone in before.Except(after)) changes.Append("\n- " + gone);
