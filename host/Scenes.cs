@@ -177,8 +177,6 @@ public static class Scenes
         var extractorPanel = extractorWindow.AddComponent<ExtratorPanel>();
         extractorPanel.LabelProduct = Label("LabelExtractorProduct", extractorWindow);
         extractorPanel.LabelProgress = Label("LabelExtractorProgress", extractorWindow);
-        Label("LabelResourceLeftTitle", extractorWindow, "STRING_RESOURCE_LEFT");
-        extractorPanel.LabelResourceLeft = Label("LabelResourceLeft", extractorWindow);
         extractorPanel.ProgressBar = Ui("ExtractorProgressBar", extractorWindow).AddComponent<Image>();
 
         var monolithWindow = Window("MonolithPanel", canvas, false);

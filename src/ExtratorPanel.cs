@@ -2,15 +2,13 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The panel of an extractor: what it extracts, the progress of the cycle and what is left of the
-/// tree or stone it draws from.
+/// The panel of an extractor: what it extracts and the progress of the cycle.
 /// </summary>
 public class ExtratorPanel : MonoBehaviour
 {
     public static ExtratorPanel Shared;
     public Text LabelProduct;
     public Text LabelProgress;
-    public Text LabelResourceLeft;
     public Image ProgressBar;
 
     private Animator _animator;
@@ -53,6 +51,5 @@ public class ExtratorPanel : MonoBehaviour
         float progress = Mathf.Clamp01(_extractor.GetProductionValue());
         ProgressBar.fillAmount = progress;
         LabelProgress.text = Mathf.RoundToInt(progress * 100f) + "%";
-        LabelResourceLeft.text = _extractor.CurrentResource == null ? "0" : _extractor.CurrentResource.GetCurrentAmount().ToString();
     }
 }

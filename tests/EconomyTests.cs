@@ -17,7 +17,7 @@ public class EconomyTests : GameTest
         int green = Resource(ResourceType.Green);
         Run("wait 12");
         Assert.Equal(green + 10, Resource(ResourceType.Green));
-        Assert.Contains("text LabelResourceLeft: 10", Screen());
+        Assert.Equal(10, extractor.CurrentResource.GetCurrentAmount());
         Assert.Contains(Screen(), l => l.StartsWith("text LabelExtractorProgress: ") && l != "text LabelExtractorProgress: 0%");
         Assert.EndsWith("working +10 x1", BuildingLine("GreenExtractor"));
 

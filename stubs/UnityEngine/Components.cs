@@ -90,7 +90,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         private Material _material;
-        public Material material { get { return _material ?? (_material = new Material()); } set { _material = value; } }
+        public Material material { get { return _material ?? (_material = new Material()); } }
     }
 
     public class MeshRenderer : Renderer { }

@@ -22,7 +22,6 @@ namespace UnityEngine
 
         /// <summary>Exceptions thrown by scripts; as in Unity they are logged and the game goes on.</summary>
         public static readonly List<string> Errors = new List<string>();
-        public static Action<string> ErrorOutput = message => Console.Error.WriteLine(message);
         public static int LoadedScene { get; private set; } = -1;
         internal static int FrameCount { get; private set; }
 
@@ -113,7 +112,7 @@ namespace UnityEngine
             var frame = e.StackTrace == null ? "" : e.StackTrace.Split('\n')[0].Trim();
             var text = "error: " + (where == null ? "" : where.GetType().Name + ".") + message + ": " + e.GetType().Name + ": " + e.Message + " " + frame;
             Errors.Add(text);
-            ErrorOutput(text);
+            Console.Error.WriteLine(text);
         }
 
         /// <summary>Awake on every script not yet awake in an object that has become active, then
@@ -322,7 +321,7 @@ namespace UnityEngine
 
         public static AsyncOperation LoadLevelAsync(int index)
         {
-            var operation = new AsyncOperation { scene = index };
+            var operation = new AsyncOperation();
             Engine.RequestScene(index, operation);
             return operation;
         }
@@ -336,7 +335,7 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static Action<string> Output = message => { };
-        public static void Log(object message) { Output(message == null ? "Null" : message.ToString()); }
+        /// <summary>The player's log is not kept.</summary>
+        public static void Log(object message) { }
     }
 }

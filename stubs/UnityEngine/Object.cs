@@ -37,7 +37,6 @@ namespace UnityEngine
             if (!IsNull(obj)) Engine.DestroyAtEndOfFrame(obj);
         }
 
-        public static Object Instantiate(Object original) { return Engine.Clone(original); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original); }
 
         /// <summary>The active, undestroyed components of the given type in the loaded scene.</summary>
@@ -76,8 +75,6 @@ namespace UnityEngine
             transform.gameObject = this;
             this.components.Add(transform);
             Engine.Objects.Add(this);
-            foreach (var type in components)
-                if (type != typeof(RectTransform) && type != typeof(Transform)) AddComponent(type);
         }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -120,7 +117,7 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public Transform transform { get { return gameObject.transform; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+        public string tag { get { return gameObject.tag; } }
 
         internal override bool IsDestroyed { get { return destroyed || gameObject == null || gameObject.destroyed; } }
 
@@ -154,8 +151,7 @@ namespace UnityEngine
             for (var t = GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 var m = t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-                if (m != null && m.ReturnType == typeof(void)) return (Action)Delegate.CreateDelegate(typeof(Action), this, m);
-                if (m != null) { var target = m; return () => target.Invoke(this, null); }
+                if (m != null) return (Action)Delegate.CreateDelegate(typeof(Action), this, m);
             }
             return null;
         }
@@ -216,7 +212,6 @@ namespace UnityEngine
             if (done) return;
             if (_waitingFor is WaitForSeconds w && Time.time < w.until) return;
             if (_waitingFor is AsyncOperation a && !a.isDone) return;
-            if (_waitingFor is Coroutine c && !c.done) return;
             bool more;
             try { more = _routine.MoveNext(); }
             catch (Exception e) { Engine.ReportError(_owner, "coroutine", e); more = false; }
@@ -236,7 +231,6 @@ namespace UnityEngine
         public float progress { get; internal set; }
         public bool isDone { get; internal set; }
         public bool allowSceneActivation = true;
-        internal int scene;
     }
 
     [AttributeUsage(AttributeTargets.Field)]

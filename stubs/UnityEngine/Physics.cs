@@ -32,7 +32,7 @@ namespace UnityEngine
             }
         }
 
-        public float UnitsPerPixel { get { return 2f * orthographicSize / Screen.height; } }
+        float UnitsPerPixel { get { return 2f * orthographicSize / Screen.height; } }
 
         public Ray ScreenPointToRay(Vector3 position)
         {
