@@ -315,7 +315,7 @@ namespace UnityEngine
     {
         public static string persistentDataPath { get; set; } = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "UnityStandIn");
         public static int targetFrameRate;
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+        public static RuntimePlatform platform { get; } = RuntimePlatform.LinuxPlayer;
 
         public static void LoadLevel(int index) { Engine.RequestScene(index, null); }
 
