@@ -22,10 +22,11 @@ public class BuildPanel : MonoBehaviour
 
 	void Awake () 
 	{
-		// A second instance destroys itself, but Shared still points to it below.
+		// A second instance destroys itself and leaves Shared to the first.
 		if (Shared != null) 
 		{
 			Destroy(gameObject);
+			return;
 		}
 		
 		Shared = this;

@@ -90,6 +90,10 @@ public class Building : MonoBehaviour
 
     private void OnBuildingSpawn ()
     {
+        // Clears the abandoned flag so a pooled instance starts as not abandoned on this spawn; it
+        // is kept through the despawn, so the upkeep refunded on abandoning isn't refunded again.
+        ResetBuilding();
+
         // The ID is kept across pool reuse; a respawned instance keeps the ID it was given first.
         if(_uniqueID < 0)
         {
@@ -155,9 +159,8 @@ public class Building : MonoBehaviour
         {
             if(goodsConsumer.Demands[0].GoodsDemands[i] > 0)
             {
-                // Skipping the newline only for index 0 means a first listed good at a later index
-                // still starts with a line break.
-                if (i != 0)
+                // A line break only separates a good from the lines before it.
+                if (_costDescription != string.Empty)
                 {
                     _costDescription += "\n";
                 }
@@ -244,9 +247,6 @@ public class Building : MonoBehaviour
         }
 
         StructuresManager.UnsubscribeBuilding(this);
-        // Clears the abandoned flag so a pooled instance starts as not abandoned on its next
-        // spawn.
-        ResetBuilding();
     }
 
     private void ResetBuilding ()

@@ -25,11 +25,11 @@ public class CameraMovement : MonoBehaviour
 
     void Awake()
     {
-        // Keeps one instance; a second copy destroys itself, although Shared is still reassigned
-        // to it below.
+        // Keeps one instance; a second copy destroys itself and leaves Shared to the first.
         if (Shared != null)
         {
             Destroy(gameObject);
+            return;
         }
 
         Shared = this;
@@ -62,10 +62,9 @@ public class CameraMovement : MonoBehaviour
         Vector3 move = new Vector3((pos.x + pos.y) * PanSpeed, 0, (pos.y - pos.x) * PanSpeed); 
         move *= Time.deltaTime;
 
-        // Only positive steps are clamped before the sign flip; a negative step of any size passes
-        // through.
-        move.x = move.x >= _maxDragVelocity ? -_maxDragVelocity : -move.x;
-        move.z = move.z >= _maxDragVelocity ? -_maxDragVelocity : -move.z;
+        // Each step is clamped to the limit either way before the sign flip.
+        move.x = -Mathf.Clamp(move.x, -_maxDragVelocity, _maxDragVelocity);
+        move.z = -Mathf.Clamp(move.z, -_maxDragVelocity, _maxDragVelocity);
 		
         transform.Translate(move, Space.World);		
     }

@@ -20,6 +20,7 @@ public class CitizenManager : MonoBehaviour
         if (Shared != null)
         {
             Destroy(gameObject);
+            return;
         }
         Shared = this;
     }

@@ -8,11 +8,11 @@ public class DeleteBuildingButton : MonoBehaviour
 
 	void Awake () 
 	{
-		// Same single-instance pattern; Shared is reassigned even when a duplicate destroys
-		// itself.
+		// Same single-instance pattern; a duplicate destroys itself and leaves Shared to the first.
 		if (Shared != null) 
 		{
 			Destroy(gameObject);
+			return;
 		}
 		
 		Shared = this;

@@ -19,6 +19,7 @@ public class ExtratorPanel : MonoBehaviour
         if (Shared != null)
         {
             Destroy(gameObject);
+            return;
         }
         Shared = this;
 

@@ -24,6 +24,7 @@ public class GameManager : MonoBehaviour
         if (Shared != null)
         {
             Destroy(gameObject);
+            return;
         }
         Shared = this;
     }

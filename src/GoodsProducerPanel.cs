@@ -27,6 +27,7 @@ public class GoodsProducerPanel : MonoBehaviour
         if (Shared != null)
         {
             Destroy(gameObject);
+            return;
         }
         Shared = this;
 

@@ -20,6 +20,12 @@ public class HudFPS : MonoBehaviour {
 	// Update is called once per frame
 	void Update ()
 	{
+		// A paused frame takes no time and gives no rate.
+		if (Time.deltaTime == 0)
+		{
+			return;
+		}
+
 		timeleft -= Time.deltaTime;
 		// Dividing timeScale by deltaTime gives per-frame rates; averaging them yields frames per
 		// second scaled by time scale.

@@ -53,14 +53,14 @@ public class InputManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A second instance destroys its GameObject but still overwrites Shared, so the newest Awake
-    /// wins the reference.
+    /// A second instance destroys its GameObject and leaves Shared to the first.
     /// </summary>
     void Awake()
     {
         if (Shared != null)
         {
             Destroy(this.gameObject);
+            return;
         }
         Shared = this;
         // Gesture state is tracked for one finger only; multi-touch would let touches overwrite
@@ -141,9 +141,11 @@ public class InputManager : MonoBehaviour
             //verificar que o toque foi terminado
             if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
             {
-                // Hold consumes the release, so a long press never moves the player or swipes.
+                // Hold consumes the release, so a long press never moves the player or swipes; a
+                // touch that began on UI is over too, so the next one is allowed again.
                 if (CurrentInputType == InputType.Hold)
                 {
+                    _allowInput = true;
                     ResetInputs();
                     return;
                 }
@@ -272,6 +274,7 @@ public class InputManager : MonoBehaviour
         {
             if (CurrentInputType == InputType.Hold)
             {
+                _allowInput = true;
                 ResetInputs();
                 return;
             }

@@ -20,6 +20,7 @@ public class MaterialsProducerPanel : MonoBehaviour
         if (Shared != null)
         {
             Destroy(gameObject);
+            return;
         }
         Shared = this;
 

@@ -45,9 +45,9 @@ public class Monolith : Workplace {
 
         // Each time the accumulator passes 1 one fixed tick is added, so a full crew advances
         // about 100 ticks per second.
-        if (_elapsedTime > 1f)
+        while (_elapsedTime > 1f)
         {
-            _elapsedTime = 0f;
+            _elapsedTime -= 1f;
             Progress += _explorationTick;
             if (Progress >= 1f)
             {

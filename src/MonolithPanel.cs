@@ -18,6 +18,7 @@ public class MonolithPanel : MonoBehaviour
         if (Shared != null)
         {
             Destroy(gameObject);
+            return;
         }
         Shared = this;
 

@@ -40,6 +40,7 @@ public class Pathfinder : MonoBehaviour {
 	private void Awake() {
 		if (Shared != null) {
 			Destroy(this.gameObject);
+			return;
 		}
 
 		Shared = this;

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 [Serializable]
@@ -138,6 +139,7 @@ public class PlayerDataManager : MonoBehaviour {
 	private void Awake() {
 		if (Shared != null) {
 			Destroy(this.gameObject);
+			return;
 		}
 		
 		Shared = this;
@@ -278,8 +280,17 @@ public class PlayerDataManager : MonoBehaviour {
 		if(File.Exists(Application.persistentDataPath + Path.DirectorySeparatorChar + _fileName)) {
 			var bf = new BinaryFormatter();
 			var file = File.Open (Application.persistentDataPath + Path.DirectorySeparatorChar + _fileName, FileMode.Open);
-			var loadData = (PlayerData)bf.Deserialize(file);
-			file.Close();
+			PlayerData loadData;
+			try {
+				loadData = (PlayerData)bf.Deserialize(file);
+			} catch(SerializationException) {
+				// A save that can't be read leaves the village as a new game starts it.
+				CreateResourcesData(ResourcesManager.Shared.CurrentResources);
+				LoadFinished = true;
+				return;
+			} finally {
+				file.Close();
+			}
 
 			LoadRawResources(loadData);
 			LoadTutorialData(loadData);

@@ -13,6 +13,7 @@ public class PoolOfBuildings : MonoBehaviour
         if (Shared != null)
         {
             Destroy(gameObject);
+            return;
         }
         Shared = this;
     }

@@ -44,9 +44,7 @@ public class PreviewPoolLink : MonoBehaviour
         _building = BuildingPrefab.GetComponent<Building>();
 
         _isExtractor = (_building.transform.GetComponent<Extractor>() != null) ? true : false;
-        // IsProducer is computed from the Extractor component as well, so it always equals
-        // IsExtractor.
-        _isProducer = (_building.transform.GetComponent<Extractor>() != null) ? true : false;
+        _isProducer = (_building.transform.GetComponent<GoodsProducer>() != null) ? true : false;
     }
 
     public void Show()

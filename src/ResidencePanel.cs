@@ -22,6 +22,7 @@ public class ResidencePanel : MonoBehaviour
         if (Shared != null)
         {
             Destroy(gameObject);
+            return;
         }
         Shared = this;
 

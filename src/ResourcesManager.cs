@@ -72,6 +72,7 @@ public class ResourcesManager : MonoBehaviour
         if (Shared != null)
         {
             Destroy(this.gameObject);
+            return;
         }
         Shared = this;
         _residences = new List<Residence>();

@@ -22,6 +22,7 @@ public class SoundEffectsManager : MonoBehaviour
         if (Shared != null)
         {
             Destroy(this.gameObject);
+            return;
         }
         Shared = this;
         //pegar a referencia ao componente de audio source

@@ -13,6 +13,7 @@ public class StructuresManager : MonoBehaviour
         if (Shared != null)
         {
             Destroy(gameObject);
+            return;
         }
         Shared = this;
     }

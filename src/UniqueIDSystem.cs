@@ -8,6 +8,7 @@ public class UniqueIDSystem : MonoBehaviour {
 	private void Awake() {
 		if (Shared != null) {
 			Destroy(this.gameObject);
+			return;
 		}
 
 		Shared = this;

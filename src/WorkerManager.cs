@@ -14,6 +14,7 @@ public class WorkerManager : MonoBehaviour
         if (Shared != null)
         {
             Destroy(this.gameObject);
+            return;
         }
         Shared = this;
     }

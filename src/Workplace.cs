@@ -153,6 +153,7 @@ public class Workplace : MonoBehaviour
 
 			citizen.Workplace = null;
 			workers.Remove (citizen);
+			MaxProduction = false;
 
 			PlayerDataManager.Shared.Data.SetWorkersAtWorkplace (building.UniqueID, workers.Count);
 		}

@@ -14,6 +14,7 @@ public class WorldManager : MonoBehaviour {
 	private void Awake() {
 		if (Shared != null) {
 			Destroy(this.gameObject);
+			return;
 		}
 
 		Shared = this;

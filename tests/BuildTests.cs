@@ -78,6 +78,7 @@ public class BuildTests : GameTest
         Assert.Contains("text LabelBuildingCost: -4 yellow / min | 5 grain / min", Screen());
         Run("wait 1");
         Assert.Single(Screen(), l => l.StartsWith("preview GoodsProducerPreview"));
+        Assert.True(BuilderManager.Shared.Previews.Single(p => p.gameObject.activeSelf).IsProducer);
 
         Run("swipe down", "wait 1");
         Assert.False(BuilderManager.Shared.InBuildMode);

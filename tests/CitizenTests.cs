@@ -84,6 +84,7 @@ public class CitizenTests : GameTest
         Run("wait 20", "click DeleteBuildingButton.DeleteBuilding", "wait 1");
         Assert.All(CitizenManager.Shared.ActiveCitizens, c => Assert.Null(c.Workplace));
         Assert.Equal(0, extractor.WorkersCount);
+        Assert.False(extractor.MaxProduction);
         Assert.True(extractor.CurrentResource == null);
 
         MoveTo(100, 100);

@@ -94,6 +94,13 @@ public class EconomyTests : GameTest
         Run("wait 60");
         Assert.Equal(yellow + 8, Resource(ResourceType.Yellow));
         Assert.Contains("text LabelYellow: " + (yellow + 8), Screen());
+
+        // An abandoned building costs nothing, and removing it gives back nothing more.
+        BuildingAt(106, 100).Abandoned = true;
+        Run("wait 1");
+        Assert.Contains("text LabelBalance: +10", Screen());
+        Run("click DeleteBuildingButton.DeleteBuilding");
+        Assert.Contains("text LabelBalance: +10", Screen());
     }
 
     [Fact]
@@ -119,6 +126,12 @@ public class EconomyTests : GameTest
         Assert.InRange(monolith.Progress, 0.0001f, 0.1f);
         Assert.True(monolith.MonolithMesh.localPosition.y > -2.6f);
         Assert.Contains(Screen(), l => l.StartsWith("text LabelMonolithProgress: ") && l != "text LabelMonolithProgress: 0.00%");
+
+        // Two of four workers dig 50 ticks a second, whatever the frame rate.
+        float progress = monolith.Progress;
+        Run("wait 2");
+        Assert.Equal(2, monolith.CurrentWorkers.Count);
+        Assert.InRange(monolith.Progress - progress, 0.0027f, 0.0029f);
 
         monolith.Progress = 0.99999f;
         Run("wait 1");

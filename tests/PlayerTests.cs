@@ -28,6 +28,11 @@ public class PlayerTests : GameTest
         Assert.Equal(new Vector3(100, 0.5f, 100), PlayerPosition);
         Run("click InputManager.InputIsOverGUI false", "tap 440 300", "wait 2");
         Assert.Equal(new Vector3(102, 0.5f, 100), PlayerPosition);
+
+        // A touch held over the UI leaves the next tap free as well.
+        Run("click InputManager.InputIsOverGUI true", "hold 400 300 420 300 1", "click InputManager.InputIsOverGUI false");
+        MoveTo(100, 100);
+        Assert.Equal(new Vector3(100, 0.5f, 100), PlayerPosition);
     }
 
     [Fact]

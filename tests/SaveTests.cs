@@ -68,4 +68,16 @@ public class SaveTests : GameTest
         Assert.Equal(saved.ActiveBuildings.Values.Select(b => (b.BuildingName, b.BuildingPosition.ToVector, b.CurrentWorkers, b.WorkersSetAmount, b.ExtratorResourceIndex, b.ResidenceLevel)),
                      again.ActiveBuildings.Values.Select(b => (b.BuildingName, b.BuildingPosition.ToVector, b.CurrentWorkers, b.WorkersSetAmount, b.ExtratorResourceIndex, b.ResidenceLevel)));
     }
+
+    [Fact]
+    public void AnUnreadableSaveStartsTheVillageAfresh()
+    {
+        File.WriteAllText(SavePath, "not a saved game");
+        Boot();
+        Run("click IntroMenu.LoadGame", "wait 2");
+        Assert.True(GameManager.IsRunning);
+        Assert.DoesNotContain("window IntroMenu", Screen());
+        Run("quit");
+        Assert.Equal(ResourcesManager.Shared.CurrentResources, ReadSave().Resources);
+    }
 }

@@ -81,6 +81,19 @@ public class WorldTests : GameTest
     }
 
     [Fact]
+    public void ASecondManagerLeavesTheFirstInCharge()
+    {
+        NewGame();
+        Build();
+        int id = UniqueIDSystem.GetID();
+        new GameObject("UniqueIDSystem").AddComponent<UniqueIDSystem>();
+        new GameObject("StructuresManager").AddComponent<StructuresManager>();
+        Run("wait 1");
+        Assert.Equal(id + 1, UniqueIDSystem.GetID());
+        Assert.Same(BuildingAt(100, 100), StructuresManager.Shared.GetBuildingList().Single());
+    }
+
+    [Fact]
     public void ResourceGivesNoMoreThanItHolds()
     {
         NewGame();
