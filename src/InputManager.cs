@@ -130,8 +130,9 @@ public class InputManager : MonoBehaviour
 
                 // Pressed longer than MinTimeToTouch becomes a Hold, which suppresses tap and
                 // swipe on release. With MinTimeToTouch at 0, almost any press with a frame in
-                // between turns into a Hold.
-                if (gestureTime > MinTimeToTouch)
+                // between turns into a Hold; a touch that began on UI never does, so its release
+                // re-enables input.
+                if (_allowInput && gestureTime > MinTimeToTouch)
                 {
                     _fingerLastPosition = touch.position;
                     _fingerLastPosition.z = 3;
@@ -141,11 +142,9 @@ public class InputManager : MonoBehaviour
             //verificar que o toque foi terminado
             if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
             {
-                // Hold consumes the release, so a long press never moves the player or swipes; a
-                // touch that began on UI is over too, so the next one is allowed again.
+                // Hold consumes the release, so a long press never moves the player or swipes.
                 if (CurrentInputType == InputType.Hold)
                 {
-                    _allowInput = true;
                     ResetInputs();
                     return;
                 }
@@ -262,7 +261,7 @@ public class InputManager : MonoBehaviour
             //verificar quanto tempo o dedo permaneceu sobre o chão
             float gestureTime = Time.time - _fingerStartTime;
 
-            if (gestureTime > MinTimeToTouch)
+            if (_allowInput && gestureTime > MinTimeToTouch)
             {
                 _fingerLastPosition = Input.mousePosition;
                 _fingerLastPosition.z = 3;
@@ -274,7 +273,6 @@ public class InputManager : MonoBehaviour
         {
             if (CurrentInputType == InputType.Hold)
             {
-                _allowInput = true;
                 ResetInputs();
                 return;
             }

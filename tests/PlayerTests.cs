@@ -29,8 +29,10 @@ public class PlayerTests : GameTest
         Run("click InputManager.InputIsOverGUI false", "tap 440 300", "wait 2");
         Assert.Equal(new Vector3(102, 0.5f, 100), PlayerPosition);
 
-        // A touch held over the UI leaves the next tap free as well.
+        // A touch held over the UI pans nothing and leaves the next tap free.
+        Vector3 camera = Camera.main.transform.position;
         Run("click InputManager.InputIsOverGUI true", "hold 400 300 420 300 1", "click InputManager.InputIsOverGUI false");
+        Assert.InRange((Camera.main.transform.position - camera).magnitude, 0f, 0.1f);
         MoveTo(100, 100);
         Assert.Equal(new Vector3(100, 0.5f, 100), PlayerPosition);
     }
