@@ -132,7 +132,7 @@ public class Extractor : Workplace
     /// </summary>
     public void LoadExtractorData (int index)
     {
-        Resource _currentResource = null;
+        Resource resource = null;
         if(ResourceToExtract.Type == ResourceType.Green)
         {
             if(index < 0 || index >= ResourcesManager.Shared.PoolOfTrees.ItensOnPool.Count)
@@ -143,7 +143,7 @@ public class Extractor : Workplace
             else
             {
                 var poolItem = ResourcesManager.Shared.PoolOfTrees.ItensOnPool[index];
-                _currentResource = poolItem.GetComponent<Resource>();
+                resource = poolItem.GetComponent<Resource>();
             }
         }
         else
@@ -156,11 +156,11 @@ public class Extractor : Workplace
             else
             {
                 var poolItem = ResourcesManager.Shared.PoolOfStones.ItensOnPool[index];
-                _currentResource = poolItem.GetComponent<Resource>();
+                resource = poolItem.GetComponent<Resource>();
             }
         }
 
-        SetupResource(_currentResource);
+        SetupResource(resource);
 
     }
     

@@ -6,7 +6,7 @@ public class FollowMovement : MonoBehaviour
 	public float DampTime;
 	public bool LockYAxis;
 	
-	private Vector3 _velocty;
+	private Vector3 _velocity;
 	
 	/// <summary>
 	/// Eases toward the target each frame; with LockYAxis the height is kept as is.
@@ -20,7 +20,7 @@ public class FollowMovement : MonoBehaviour
 			{
 				targetPosition.y = transform.position.y;
 			}
-			transform.position = Vector3.SmoothDamp(transform.position, targetPosition, ref _velocty, DampTime);	
+			transform.position = Vector3.SmoothDamp(transform.position, targetPosition, ref _velocity, DampTime);	
 		}
 		
 	}

@@ -79,16 +79,16 @@ public class GoodsConsumer : MonoBehaviour
 
     private void CalculateDemands ()
     {
-        int[] _temp = Demands[Owner.Level - 1].GoodsDemands;
+        int[] _goodsDemands = Demands[Owner.Level - 1].GoodsDemands;
         bool _hasMoreGoods = true;
         _negativePopularity = 0f;
         _positivePopularity = 0f;
 
-        for (int i = 0; i < _temp.Length; i++)
+        for (int i = 0; i < _goodsDemands.Length; i++)
         {
             // A need counts as met with 80 percent of the demand in stock, e.g. 8 of 10; the
             // weight is 1 for goods 0 to 2, 2 for good 3, 3 above.
-            if(_temp[i] > 0 && !ResourcesManager.HasGoods((GoodsType)i, (int)(_temp[i] * 0.8f)))
+            if(_goodsDemands[i] > 0 && !ResourcesManager.HasGoods((GoodsType)i, (int)(_goodsDemands[i] * 0.8f)))
             {
                 if (i <= 2)
                 {
@@ -105,7 +105,7 @@ public class GoodsConsumer : MonoBehaviour
 
                 _hasMoreGoods = false;
             }
-            else if(_temp[i] > 0 && ResourcesManager.HasGoods((GoodsType)i, (int)(_temp[i] * 0.8f)))
+            else if(_goodsDemands[i] > 0 && ResourcesManager.HasGoods((GoodsType)i, (int)(_goodsDemands[i] * 0.8f)))
             {
                 if (i <= 2)
                 {
@@ -122,7 +122,7 @@ public class GoodsConsumer : MonoBehaviour
 
                 // Upgrading needs the full demand of every good in stock, not just the 80 percent
                 // threshold.
-                if (_hasMoreGoods && _temp[i] > 0 && !ResourcesManager.HasGoods((GoodsType)i, _temp[i]))
+                if (_hasMoreGoods && _goodsDemands[i] > 0 && !ResourcesManager.HasGoods((GoodsType)i, _goodsDemands[i]))
                 {
                     _hasMoreGoods = false;
                 }
@@ -134,15 +134,15 @@ public class GoodsConsumer : MonoBehaviour
 
     private void Consume ()
     {
-        int[] _temp = Demands[Owner.Level - 1].GoodsDemands;
+        int[] _goodsDemands = Demands[Owner.Level - 1].GoodsDemands;
 
-        for (int i = 0; i < _temp.Length; i++)
+        for (int i = 0; i < _goodsDemands.Length; i++)
         {
             // A good at the 80 percent threshold is charged the full demand amount.
-            if (_temp[i] > 0 && ResourcesManager.HasGoods((GoodsType)i, (int)(_temp[i] * 0.8f)))
+            if (_goodsDemands[i] > 0 && ResourcesManager.HasGoods((GoodsType)i, (int)(_goodsDemands[i] * 0.8f)))
             {
-                Debug.Log("Consumindo: " + _temp[i] + " de " + ((GoodsType)i));
-                ResourcesManager.GetGoods((GoodsType)i, _temp[i]);
+                Debug.Log("Consumindo: " + _goodsDemands[i] + " de " + ((GoodsType)i));
+                ResourcesManager.GetGoods((GoodsType)i, _goodsDemands[i]);
             }
         }
 

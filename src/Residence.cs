@@ -41,10 +41,10 @@ public class Residence : MonoBehaviour
     {
         SetupResidence();
 
-        PoolItem _pool = transform.GetComponent<PoolItem>();
-        _pool.OnSpawnDelegate += SpawnCitizens;
-        _pool.OnSpawnDelegate += SetupYellowProduction;
-        _pool.OnDespawnDelegate += RemoveYellowProduction;
+        PoolItem _poolItem = transform.GetComponent<PoolItem>();
+        _poolItem.OnSpawnDelegate += SpawnCitizens;
+        _poolItem.OnSpawnDelegate += SetupYellowProduction;
+        _poolItem.OnDespawnDelegate += RemoveYellowProduction;
     }
 
     public void SetupResidence ()

@@ -9,9 +9,9 @@ public class TextureMovement : MonoBehaviour {
 
         // Offset grows with total time, so the texture scrolls steadily regardless of when it
         // starts; vertical moves in the negative direction.
-        float offset = Time.time * VerticalSpeed;
-        float offset1 = Time.time * HorizontalSpeed;
-        GetComponent<Renderer>().material.mainTextureOffset = new Vector2(offset1, -offset);
+        float verticalOffset = Time.time * VerticalSpeed;
+        float horizontalOffset = Time.time * HorizontalSpeed;
+        GetComponent<Renderer>().material.mainTextureOffset = new Vector2(horizontalOffset, -verticalOffset);
 
     }
 }

@@ -64,18 +64,18 @@ public class WorkerManager : MonoBehaviour
 
     public Citizen ForceAddWorker(Workplace workplace)
     {
-        var cizitem = CitizenManager.GetUnenployedCitizen();
-        if (cizitem == null)
+        var citizen = CitizenManager.GetUnenployedCitizen();
+        if (citizen == null)
         {
             return null;
         }
 
         // Moves the citizen onto the workplace immediately; unlike AddWorker, no cooldown applies
         // and no warning is shown when nobody is free.
-        cizitem.transform.position = workplace.transform.position;
-        workplace.AddWorker(cizitem);
+        citizen.transform.position = workplace.transform.position;
+        workplace.AddWorker(citizen);
         CitizenManager.Shared.UpdateLabels();
-        return cizitem;
+        return citizen;
     }
 
     /// <summary>
