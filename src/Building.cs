@@ -130,8 +130,7 @@ public class Building : MonoBehaviour
         {
             // The expense is stored positive, so it is negated for display, e.g. 5 becomes "-5 ...
             // / min".
-            int temp = YellowExpense * -1;
-            _costDescription += temp.ToString() + " " + LanguageLoader.GetString("STRING_YELLOW") + " / min";
+            _costDescription += (YellowExpense * -1).ToString() + " " + LanguageLoader.GetString("STRING_YELLOW") + " / min";
         }
 
         for(int i = 0; i < materialsConsumer.MaterialsDemands.Length; i++)
@@ -150,8 +149,7 @@ public class Building : MonoBehaviour
 
         if(YellowExpense != 0)
         {
-            int temp = YellowExpense * -1;
-            _costDescription += temp.ToString() + " " + LanguageLoader.GetString("STRING_YELLOW") + " / min";
+            _costDescription += (YellowExpense * -1).ToString() + " " + LanguageLoader.GetString("STRING_YELLOW") + " / min";
         }
 
         // Only the first demand level is described, whatever level the owner is at.
@@ -176,8 +174,7 @@ public class Building : MonoBehaviour
 
         if(YellowExpense != 0)
         {
-            int temp = YellowExpense * -1;
-            _costDescription += temp.ToString() + " " + LanguageLoader.GetString("STRING_YELLOW") + " / min";
+            _costDescription += (YellowExpense * -1).ToString() + " " + LanguageLoader.GetString("STRING_YELLOW") + " / min";
         }
     }
 

@@ -74,7 +74,7 @@ public class GoodsConsumer : MonoBehaviour
             return 1f;
         }
 
-        return (float)_current / (float)_demands;
+        return (float)_current / _demands;
     }
 
     private void CalculateDemands ()

@@ -37,8 +37,7 @@ public class HudFPS : MonoBehaviour {
 		{
 			// Averages over the interval; 30 frames summing to 1800 show 60.00 FPS.
 			float fps = accum / frames;
-			string format = fps.ToString("0.00") + " FPS";
-			Text.text = format;
+			Text.text = fps.ToString("0.00") + " FPS";
 			
 			timeleft = updateInterval;
 			accum = 0.0F;

@@ -40,7 +40,7 @@ public class Monolith : Workplace {
     private void UpdateExploration()
     {
         // Speed scales linearly with staffing: with 10 max workers and 5 on work it is 50.
-        _explorationSpeed = Mathf.Lerp(0f, 100f, Mathf.InverseLerp(0f, (float)MaxWorkers, (float)onWork.Count));
+        _explorationSpeed = Mathf.Lerp(0f, 100f, Mathf.InverseLerp(0f, MaxWorkers, onWork.Count));
         _elapsedTime += Time.deltaTime * _explorationSpeed;
 
         // Each time the accumulator passes 1 one fixed tick is added, so a full crew advances

@@ -372,7 +372,7 @@ public class PlayerDataManager : MonoBehaviour {
 				var workplace = a.Value.GetComponent<Workplace>();
 				if(workplace != null) {
 					for(var i = 0; i < a.Key.CurrentWorkers; i++) {
-						var citizen = WorkerManager.Shared.ForceAddWorker(workplace);
+						WorkerManager.Shared.ForceAddWorker(workplace);
 					}
 				}
 			}

@@ -43,8 +43,8 @@ public class PreviewPoolLink : MonoBehaviour
         _workplace = BuildingPrefab.GetComponent<Workplace>();
         _building = BuildingPrefab.GetComponent<Building>();
 
-        _isExtractor = (_building.transform.GetComponent<Extractor>() != null) ? true : false;
-        _isProducer = (_building.transform.GetComponent<GoodsProducer>() != null) ? true : false;
+        _isExtractor = _building.transform.GetComponent<Extractor>() != null;
+        _isProducer = _building.transform.GetComponent<GoodsProducer>() != null;
     }
 
     public void Show()

@@ -100,7 +100,7 @@ public class Residence : MonoBehaviour
         int _index = Level;
 
         // Levels 1 to 3 select mesh 0 to 2; any level of 4 or more falls back to mesh 0.
-        _index = (_index < 4) ? _index - 1 : (int)0;
+        _index = (_index < 4) ? _index - 1 : 0;
 
         for (int i = 0; i < ResidencesMesh.Length; i++)
         {

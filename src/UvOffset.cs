@@ -7,11 +7,10 @@ public class UvOffset : MonoBehaviour {
 
 	public void SetUV (float x, float y, float tUnit) {
 		
-		Vector2 vector = new Vector2 (x, y);
 		// Every vertex gets the same UV, so the mesh shows a single texel of the tile.
 		Vector2[] newUV = new Vector2[Target.sharedMesh.uv.Length];
 		for (int i = 0; i<newUV.Length; i++) {
-			newUV [i] = new Vector2 (tUnit * vector.x + tUnit, tUnit * vector.y);
+			newUV [i] = new Vector2 (tUnit * x + tUnit, tUnit * y);
 		}
 		// Writing sharedMesh changes every object that shares this mesh.
 		Target.sharedMesh.uv = newUV;
