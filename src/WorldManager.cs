@@ -24,7 +24,7 @@ public class WorldManager : MonoBehaviour {
 	public void SetupWorldData() {
 		Debug.Log("Setuping World Data");
 
-		WorldData = new WorldArray[200];
+		WorldData = new WorldArray[WorldWidth];
 		for(var i = 0; i < WorldData.Length; i++)
 			WorldData[i] = new WorldArray();
 	}
